@@ -82,7 +82,8 @@ public static class Host
                 screen.AppendLine("cannon angle " + g.transform.eulerAngles.z.ToString("0", CultureInfo.InvariantCulture));
             if (g.GetComponent<Ennemy>() != null)
                 screen.AppendLine("asteroid life " + g.GetComponent<Ennemy>().life + " at " + at);
-            if (g.GetComponent<Projectile>() != null && g.GetComponent<Projectile>().thrown && g.GetComponent<SpriteRenderer>().isVisible)
+            // A moon can still meet an asteroid until it passes the ring where they spawn.
+            if (g.GetComponent<Projectile>() != null && g.GetComponent<Projectile>().thrown && p.magnitude < 9)
                 screen.AppendLine("moon at " + at);
         }
         return screen.ToString();
