@@ -100,6 +100,7 @@ public class GameManager : MonoBehaviour
         tuto = PlayerPrefManager.GetTuto();
         level = PlayerPrefManager.GetLevel();
         xp = PlayerPrefManager.GetXp();
+        loseCount = PlayerPrefManager.GetLoseCount();
         UpdateUI();
 
         // Shield level gives extra hits: level 0 survives one hit, level 3 survives four.
@@ -173,7 +174,7 @@ public class GameManager : MonoBehaviour
             gameIsEnded = true;
             // Runs longer than 70 seconds count as two losses toward the interstitial shown from
             // Menu.
-            if (Time.time > 70)
+            if (Time.time - startTime > 70)
                 loseCount += 2;
             else
                 loseCount++;

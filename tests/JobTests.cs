@@ -27,6 +27,21 @@ public class JobTests
 
     static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
 
+    // An asteroid from the spawner's prefab, placed as the spawner would.
+    static GameObject Place(Vector3 at, int life = 1)
+    {
+        GameObject asteroid = UnityEngine.Object.Instantiate(GameObject.Find("Spawner").GetComponent<Spawner>().asteroidPrefab, at, Quaternion.identity);
+        asteroid.GetComponent<Ennemy>().life = life;
+        return asteroid;
+    }
+
+    // An asteroid touching the planet: with no shield the run ends.
+    static void Lose()
+    {
+        Place(new Vector3(0, 1.4f, 0));
+        Host.Wait(0.1f);
+    }
+
     [Fact]
     public void BootShowsTheSavedProgressInTheMenu()
     {
@@ -47,5 +62,34 @@ public class JobTests
         Assert.Equal("Buy 200", Text("chargesBuyTxt"));
         Assert.Equal("Level 3", Text("levelTxt"));
         Assert.Equal(4, GameManager.gm.moonsUI.Count(m => m.activeInHierarchy));
+    }
+
+    [Fact]
+    public void MenuShowsTheInterstitialAfterTwoCountedLosses()
+    {
+        Start();
+        Host.Press("Launch");
+        Lose();
+        Host.Press("Menu");
+        Host.Wait(0.1f);
+        Assert.Equal(1, PlayerPrefs.GetInt("LoseCount"));
+        Assert.Equal(1, Time.timeScale);
+        Assert.DoesNotContain("[ad video", console.ToString());
+
+        Host.Press("Launch");
+        Lose();
+        Host.Press("Menu");
+        Host.Wait(0.1f);
+        Assert.Contains("[ad video: Finished]", console.ToString());
+        Assert.Equal(0, PlayerPrefs.GetInt("LoseCount"));
+        Assert.True(GameManager.gm.menu);
+
+        // A short run counts once, however long the app has been up.
+        Host.Wait(71);
+        Host.Press("Launch");
+        Lose();
+        Host.Press("Menu");
+        Host.Wait(0.1f);
+        Assert.Equal(1, PlayerPrefs.GetInt("LoseCount"));
     }
 }
