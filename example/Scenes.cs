@@ -45,7 +45,7 @@ public static class Scenes
         gm.XpBarWhole = Node("XpBarWhole", null, false);
         gm.xpBar = Picture("xpBar", gm.XpBarWhole.transform);
         gm.xpBubble = Picture("xpBubble", gm.XpBarWhole.transform, false);
-        gm.tutoGO = Label("tutoGO", "Buy an upgrade", null, false).gameObject;
+        gm.tutoGO = Label("tutoGO", "Buy an upgrade", upgrades, false).gameObject;
         gm.rewardedMoneyTxt = Label("rewardedMoneyTxt", "", null, false);
         gm.rewardedMoneyTxt.gameObject.AddComponent<RewardedMoneyTxt>();
 

@@ -433,7 +433,7 @@ public class GameManager : MonoBehaviour
             playerLife += lifeChange;
         else if (level < 6 && Random.Range(0, 20) != 0)
             playerLife += lifeChange;
-        else if (Random.Range(0, 25) > 2)
+        else if (level >= 6 && Random.Range(0, 25) > 2)
             playerLife += lifeChange;
 
         if(playerLife <= 0)

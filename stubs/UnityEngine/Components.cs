@@ -22,7 +22,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [System.NonSerialized] public bool isVisible;
+        [System.NonSerialized] internal bool isVisible;
     }
 
     public class SpriteRenderer : Renderer

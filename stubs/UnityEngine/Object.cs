@@ -57,7 +57,7 @@ namespace UnityEngine
 
         internal override bool Dead => destroyed;
 
-        public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        internal bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public static GameObject Find(string name)
         {
@@ -137,7 +137,7 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
         float localAngle;
 
-        public Transform parent => parentTransform;
+        internal Transform parent => parentTransform;
 
         float Angle => localAngle + (parent == null ? 0 : parent.Angle);
 
