@@ -14,41 +14,42 @@ using Xunit;
 /// </summary>
 public class JobTests
 {
-    readonly StringWriter console = new StringWriter();
+    static readonly StringWriter console = new StringWriter();
 
     // Saved progress is set before the Boot scene loads MainScene.
-    void Start(Action save = null)
+    internal static void Start(Action save = null)
     {
+        console.GetStringBuilder().Clear();
         Console.SetOut(console);
         PlayerPrefs.DeleteAll();
         save?.Invoke();
         Host.Start();
     }
 
-    static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
+    internal static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
 
     // An asteroid from the spawner's prefab, placed as the spawner would.
-    static GameObject Place(Vector3 at, int life = 1)
+    internal static GameObject Place(Vector3 at, int life = 1)
     {
         GameObject asteroid = UnityEngine.Object.Instantiate(GameObject.Find("Spawner").GetComponent<Spawner>().asteroidPrefab, at, Quaternion.identity);
         asteroid.GetComponent<Ennemy>().life = life;
         return asteroid;
     }
 
-    static T[] All<T>() => Engine.Objects.Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
+    internal static T[] All<T>() => Engine.Objects.Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
 
-    static Projectile[] Moons() => All<Projectile>().Where(p => p.thrown).ToArray();
+    internal static Projectile[] Moons() => All<Projectile>().Where(p => p.thrown).ToArray();
 
-    static GameManager Gm => GameManager.gm;
+    internal static GameManager Gm => GameManager.gm;
 
     // Find sees only the objects that are shown.
-    static bool Shown(string name) => GameObject.Find(name) != null;
+    internal static bool Shown(string name) => GameObject.Find(name) != null;
 
     // Keeps the field for the asteroids that a test places.
-    static void StopSpawns() => GameObject.Find("Spawner").GetComponent<Spawner>().timeToSpawn = 1000;
+    internal static void StopSpawns() => GameObject.Find("Spawner").GetComponent<Spawner>().timeToSpawn = 1000;
 
     // As the last asteroids of each stage would.
-    static void ClearStages(int count)
+    internal static void ClearStages(int count)
     {
         for (int i = 0; i < count; i++)
         {
@@ -61,7 +62,7 @@ public class JobTests
     }
 
     // Taps, waits for the moon to leave the cannon and places an asteroid on its way.
-    static GameObject Shoot(int life = 1)
+    internal static GameObject Shoot(int life = 1)
     {
         int fired = Moons().Length;
         Engine.Tap();
@@ -74,7 +75,7 @@ public class JobTests
     }
 
     // An asteroid touching the planet: with no shield the run ends.
-    static void Lose()
+    internal static void Lose()
     {
         Place(new Vector3(0, 1.4f, 0));
         Host.Wait(0.1f);
