@@ -33,7 +33,6 @@ public static class Host
     // Loads Boot, whose Launch loads MainScene in the next frame.
     public static void Start()
     {
-        Engine.Reset();
         Engine.RegisterScene("Boot", Scenes.Boot);
         Engine.RegisterScene("MainScene", Scenes.MainScene);
         SceneManager.LoadScene("Boot");

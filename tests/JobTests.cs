@@ -21,7 +21,7 @@ public class JobTests
     {
         console.GetStringBuilder().Clear();
         Console.SetOut(console);
-        PlayerPrefs.DeleteAll();
+        Engine.Reset();
         save?.Invoke();
         Host.Start();
     }

@@ -10,7 +10,7 @@ public class RuleTests
     [Fact]
     public void MissingSavedKeysGiveTheDefaults()
     {
-        PlayerPrefs.DeleteAll();
+        Engine.Reset();
         Assert.Equal(50, PlayerPrefManager.GetMoney());
         Assert.True(PlayerPrefManager.GetTuto());
         Assert.Equal(0, PlayerPrefManager.GetHighscore() + PlayerPrefManager.GetLoseCount() + PlayerPrefManager.GetLevel() + PlayerPrefManager.GetXp());

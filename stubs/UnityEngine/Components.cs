@@ -45,7 +45,6 @@ namespace UnityEngine
 
             public Color startColor
             {
-                get => system.startColor;
                 set => system.startColor = value;
             }
         }

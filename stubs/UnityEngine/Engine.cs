@@ -53,9 +53,10 @@ namespace UnityEngine
             nextTouches.Add(new Touch { phase = TouchPhase.Began });
         }
 
-        // A new start: no scene, time at zero. PlayerPrefs are kept, as on a device.
+        // A new start on a new device: no scene, nothing saved, time at zero.
         public static void Reset()
         {
+            PlayerPrefs.DeleteAll();
             scene.ForEach(g => g.destroyed = true);
             scene.Clear();
             invokes.Clear();

@@ -165,6 +165,6 @@ namespace UnityEngine
         public static float GetFloat(string key) => values.TryGetValue(key, out object v) && v is float f ? f : 0;
         public static void SetInt(string key, int value) => values[key] = value;
         public static void SetFloat(string key, float value) => values[key] = value;
-        public static void DeleteAll() => values.Clear();
+        internal static void DeleteAll() => values.Clear();
     }
 }
