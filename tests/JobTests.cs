@@ -138,11 +138,12 @@ public class JobTests
         Start();
         StopSpawns();
         Host.Press("Launch");
-        for (int i = 0; i < 5; i++)
+        Assert.True(Shoot() == null);
+        Assert.Equal("0", Text("mainScoreDisplay"));
+        for (int i = 1; i < 5; i++)
         {
-            Assert.True(Shoot() == null);
-            Assert.Equal(i == 0 ? "0" : "", i == 0 ? Text("mainScoreDisplay") : "");
             Host.Wait(1);
+            Assert.True(Shoot() == null);
         }
         Assert.Single(All<Scoring>());
         Host.Wait(1.5f);
