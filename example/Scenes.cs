@@ -140,19 +140,14 @@ public static class Scenes
         return asteroid;
     }
 
-    static GameObject Node(string name, Transform parent, bool active)
-    {
-        GameObject node = new GameObject(name);
-        node.transform.SetParent(parent);
-        node.SetActive(active);
-        return node;
-    }
-
     // UI objects carry a RectTransform, added before they are parented.
-    static GameObject UI(string name, Transform parent, bool active)
+    static GameObject Node(string name, Transform parent, bool active, bool ui = false)
     {
         GameObject node = new GameObject(name);
-        node.AddComponent<RectTransform>();
+        if (ui)
+        {
+            node.AddComponent<RectTransform>();
+        }
         node.transform.SetParent(parent);
         node.SetActive(active);
         return node;
@@ -160,14 +155,14 @@ public static class Scenes
 
     static Text Label(string name, string text, Transform parent, bool active = true)
     {
-        Text label = UI(name, parent, active).AddComponent<Text>();
+        Text label = Node(name, parent, active, true).AddComponent<Text>();
         label.text = text;
         return label;
     }
 
     static Image Picture(string name, Transform parent, bool active = true)
     {
-        return UI(name, parent, active).AddComponent<Image>();
+        return Node(name, parent, active, true).AddComponent<Image>();
     }
 
     static GameObject Marker(string name)

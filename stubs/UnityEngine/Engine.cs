@@ -135,7 +135,7 @@ namespace UnityEngine
 
         static List<MonoBehaviour> Behaviours()
         {
-            return Objects.Where(g => !g.dying).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b.awoken).ToList();
+            return Live<MonoBehaviour>().Where(b => b.awoken).ToList();
         }
 
         static IEnumerable<T> Live<T>()

@@ -131,13 +131,11 @@ namespace UnityEngine
 
     public class Transform : Component
     {
-        [NonSerialized] Transform parentTransform;
+        [NonSerialized] internal Transform parent;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
         float localAngle;
-
-        internal Transform parent => parentTransform;
 
         float Angle => localAngle + (parent == null ? 0 : parent.Angle);
 
@@ -166,7 +164,7 @@ namespace UnityEngine
         internal void Link(Transform newParent)
         {
             parent?.children.Remove(this);
-            parentTransform = newParent;
+            parent = newParent;
             newParent?.children.Add(this);
         }
 
