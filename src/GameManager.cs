@@ -130,7 +130,7 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        if (gameIsEnded)
+        if (gameIsEnded && playAgainImg != null)
         {
             // At 0.2 per second the play-again image empties and is destroyed after about 5
             // seconds.
@@ -384,6 +384,7 @@ public class GameManager : MonoBehaviour
             Instantiate(buyPS, new Vector3(2.5f, -2, 0), Quaternion.identity);
             money -= 50 * Mathf.Pow(2, shieldLvl);
             shieldLvl++;
+            playerLife++;
             PlayerPrefManager.SetShieldLvl(shieldLvl);
             PlayerPrefManager.SetMoney(money);
             if (tuto)
@@ -408,6 +409,7 @@ public class GameManager : MonoBehaviour
             Instantiate(buyPS, new Vector3(2.5f, -2, 0), Quaternion.identity);
             money -= 50 * Mathf.Pow(2, chargesLvl);
             chargesLvl++;
+            totalCharges++;
             PlayerPrefManager.SetChargesLvl(chargesLvl);
             PlayerPrefManager.SetMoney(money);
             if (tuto)
@@ -461,7 +463,8 @@ public class GameManager : MonoBehaviour
         GameObject.Find("AdManager").GetComponent<AdManager>().ShowRewarded(true);
 
         // Removes the countdown so it cannot expire while the revive ad plays.
-        Destroy(playAgainImg.gameObject);
+        if (playAgainImg != null)
+            Destroy(playAgainImg.gameObject);
     }
 
     public void ShowRewardedMoney()

@@ -245,8 +245,15 @@ public class JobTests
     [Fact]
     public void PlanetHitsTakeShieldLivesThenEndTheGame()
     {
-        Start(() => PlayerPrefs.SetInt("ShieldLvl", 1));
+        Start(() =>
+        {
+            PlayerPrefs.SetInt("ShieldLvl", 1);
+            PlayerPrefs.SetFloat("Money", 100);
+        });
+        // A shield bought in the menu counts in the run that follows.
+        Host.Press("BuyShield");
         Host.Press("Launch");
+        Lose();
         Lose();
         Assert.NotNull(GameObject.Find("shieldAnim"));
         Assert.False(Gm.gameIsEnded);
@@ -254,7 +261,7 @@ public class JobTests
         Lose();
         Assert.True(Gm.gameIsEnded);
         Assert.True(Shown("gameOverCanvas") && Shown("upgradesCanvas"));
-        Assert.True(Shown("continueBT") && Shown("tutoGO"));
+        Assert.True(Shown("continueBT") && !Shown("tutoGO"));
         Engine.Tap();
         Host.Wait(1);
         Assert.Empty(Moons());
@@ -341,6 +348,7 @@ public class JobTests
         Host.Press("Launch");
         Host.Wait(5);
         Lose();
+        Assert.True(Shown("tutoGO"));
         float speed = Time.timeScale;
         Host.Press("ShowRewardedContinue");
         Assert.False(Gm.gameIsEnded || Shown("gameOverCanvas") || Shown("tutoGO"));

@@ -32,6 +32,8 @@ public class RuleTests
         Assert.Equal("Buy 400", JobTests.Text("chargesBuyTxt"));
         Assert.True(JobTests.Shown("rewardeMoneyPanel"));
         Assert.Equal(5, JobTests.Gm.moonsUI.Count(m => JobTests.Shown(m.name)));
+        Host.Wait(3.5f);
+        Assert.Equal(5, JobTests.Gm.charges);
     }
 
     [Theory]
