@@ -499,9 +499,9 @@ public class GameManager : MonoBehaviour
         shieldLvlTxt.text = "Shield (" + shieldLvl.ToString() + "/3)";
         chargesLvlTxt.text = "Charges (" + chargesLvl.ToString() + "/3)";
 
-        powerBuyTxt.text = "Buy " + (50 * Mathf.Pow(2, (float)(powerLvl))).ToString();
-        shieldBuyTxt.text = "Buy " + (50 * Mathf.Pow(2, (float)(shieldLvl))).ToString();
-        chargesBuyTxt.text = "Buy " + (50 * Mathf.Pow(2, (float)(chargesLvl))).ToString();
+        powerBuyTxt.text = "Buy " + (50 * Mathf.Pow(2, powerLvl)).ToString();
+        shieldBuyTxt.text = "Buy " + (50 * Mathf.Pow(2, shieldLvl)).ToString();
+        chargesBuyTxt.text = "Buy " + (50 * Mathf.Pow(2, chargesLvl)).ToString();
 
         for (int i = 0; i < 2 + chargesLvl; i++)
         {

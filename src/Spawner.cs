@@ -41,7 +41,7 @@ public class Spawner : MonoBehaviour
         // 4, each half the time.
         if (StageManager.sm.GetStage() > 5 && StageManager.sm.GetStage() <= 8)
         {
-            GameObject ennemy = Instantiate(asteroidPrefab, spawnPos, Quaternion.identity) as GameObject;
+            GameObject ennemy = Instantiate(asteroidPrefab, spawnPos, Quaternion.identity);
             // Random.Range with ints excludes the max, so this is a 50/50 pick between 0 and 1.
             if (Random.Range(0, 2) == 0)
             {
@@ -57,7 +57,7 @@ public class Spawner : MonoBehaviour
         }
         else if (StageManager.sm.GetStage() > 8 && StageManager.sm.GetStage() <= 11)
         {
-            GameObject ennemy = Instantiate(asteroidPrefab, spawnPos, Quaternion.identity) as GameObject;
+            GameObject ennemy = Instantiate(asteroidPrefab, spawnPos, Quaternion.identity);
             if (Random.Range(0, 2) == 0)
             {
                 ennemy.GetComponent<SpriteRenderer>().color = new Color(0.99f, 0.68f, 0.22f); //mid
@@ -71,7 +71,7 @@ public class Spawner : MonoBehaviour
         }
         else if (StageManager.sm.GetStage() > 11f)
         {
-            GameObject ennemy = Instantiate(asteroidPrefab, spawnPos, Quaternion.identity) as GameObject;
+            GameObject ennemy = Instantiate(asteroidPrefab, spawnPos, Quaternion.identity);
             if (Random.Range(0, 2) == 0)
             {
                 ennemy.GetComponent<SpriteRenderer>().color = new Color(0.99f, 0.22f, 0.22f); //high
@@ -85,7 +85,7 @@ public class Spawner : MonoBehaviour
         }
         else
         {
-            GameObject ennemy = Instantiate(asteroidPrefab, spawnPos, Quaternion.identity) as GameObject; //low
+            GameObject ennemy = Instantiate(asteroidPrefab, spawnPos, Quaternion.identity); //low
             ennemy.GetComponent<Ennemy>().life = 1;
         }
     }
