@@ -93,8 +93,7 @@ public static class PlayerPrefManager
     {
         if(PlayerPrefs.HasKey("tuto"))
         {
-            int b = PlayerPrefs.GetInt("tuto");
-            if (b == 1)
+            if (PlayerPrefs.GetInt("tuto") == 1)
             {
                 return true;
             }
